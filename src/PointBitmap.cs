@@ -116,8 +116,6 @@ namespace Utils
                 }
                 else if (Depth == 8 )
                 {
-                    *(curpos + 2) = c.R;
-                    *(curpos + 1) = c.G;;
                     *(curpos + 0) = c.B; ;
                 }
             }

@@ -252,10 +252,10 @@ namespace Utils
                             {
                                 // Source pixel (row i, col j) lands at row j, col Height-1-i,
                                 // which turns the image 90 degrees clockwise.
-                                dstP[j * dstBmpData.Stride + (dstBmp.Height - i - 1) * 4] = srcP[i * srcBmpData.Stride + j * 4];
-                                dstP[j * dstBmpData.Stride + (dstBmp.Height - i - 1) * 4 + 1] = srcP[i * srcBmpData.Stride + j * 4 + 1];
-                                dstP[j * dstBmpData.Stride + (dstBmp.Height - i - 1) * 4 + 2] = srcP[i * srcBmpData.Stride + j * 4 + 2];
-                                dstP[j * dstBmpData.Stride + (dstBmp.Height - i - 1) * 4 + 3] = srcP[i * srcBmpData.Stride + j * 4 + 3];
+                                dstP[j * dstBmpData.Stride + (dstBmp.Width - i - 1) * 4] = srcP[i * srcBmpData.Stride + j * 4];
+                                dstP[j * dstBmpData.Stride + (dstBmp.Width - i - 1) * 4 + 1] = srcP[i * srcBmpData.Stride + j * 4 + 1];
+                                dstP[j * dstBmpData.Stride + (dstBmp.Width - i - 1) * 4 + 2] = srcP[i * srcBmpData.Stride + j * 4 + 2];
+                                dstP[j * dstBmpData.Stride + (dstBmp.Width - i - 1) * 4 + 3] = srcP[i * srcBmpData.Stride + j * 4 + 3];
                             }
                         }
                         srcBmp.UnlockBits(srcBmpData);

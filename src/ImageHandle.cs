@@ -135,12 +135,17 @@ namespace Utils
         /// </summary>
         public unsafe  void GetMemory(Bitmap srcBmp, Rectangle r)
         {
-            BitmapData BmpData = srcBmp.LockBits(r, ImageLockMode.ReadWrite, PixelFormat.Format32bppArgb);
+            // The whole bitmap is locked, so a rectangle outside it is refused here.
+            if (!new Rectangle(0, 0, srcBmp.Width, srcBmp.Height).Contains(r))
+            {
+                throw new ArgumentException("Parameter is not valid.");
+            }
+            BitmapData BmpData = srcBmp.LockBits(new Rectangle(0, 0, srcBmp.Width, srcBmp.Height), ImageLockMode.ReadWrite, PixelFormat.Format32bppArgb);
             byte* P = null;
             string RGB = null;
             for (int i = 0; i < r.Height; i++)
             {
-                P = (byte*)((IntPtr)BmpData.Scan0) + i * BmpData.Stride;
+                P = (byte*)((IntPtr)BmpData.Scan0) + (r.Y + i) * BmpData.Stride + r.X * 4;
                 RGB = null;
                 for (int j = 0; j < r.Width; j++)
                 {
@@ -158,16 +163,20 @@ namespace Utils
         public unsafe void Draw(Bitmap srcBmp,int PointX,int PointY,Bitmap dstBmp)
         {
             // Clips the pasted area to the right and bottom edges of the target; a negative offset
-            // is not clipped here and LockBits would throw.
+            // is not clipped here and is refused, as LockBits of that rectangle would refuse it.
+            if (PointX < 0 || PointY < 0)
+            {
+                throw new ArgumentException("Parameter is not valid.");
+            }
             int width=dstBmp.Width+PointX > srcBmp.Width ? srcBmp.Width-PointX :dstBmp.Width;
             int height=dstBmp.Height+PointY > srcBmp.Height ? srcBmp.Height -PointY :dstBmp.Height;
 
-            BitmapData srcBmpData = srcBmp.LockBits(new Rectangle(PointX,PointY,width,height), ImageLockMode.ReadWrite, PixelFormat.Format32bppArgb);
+            BitmapData srcBmpData = srcBmp.LockBits(new Rectangle(0, 0, srcBmp.Width, srcBmp.Height), ImageLockMode.ReadWrite, PixelFormat.Format32bppArgb);
             BitmapData dstBmpData = dstBmp.LockBits(new Rectangle(0, 0,dstBmp.Width, dstBmp.Height), ImageLockMode.ReadWrite, PixelFormat.Format32bppArgb);
             byte* srcP = null, dstP = null;
             for (int i = 0; i < height; i++)
             {
-                srcP = (byte*)(void*)srcBmpData.Scan0+i*srcBmpData.Stride;
+                srcP = (byte*)(void*)srcBmpData.Scan0+(PointY+i)*srcBmpData.Stride+PointX*4;
                 dstP = (byte*)(void*)dstBmpData.Scan0+i*dstBmpData.Stride;
                 for (int j = 0; j < width; j++)
                 {

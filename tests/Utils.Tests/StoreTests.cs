@@ -277,7 +277,7 @@ namespace Utils.Tests
                 Web_Content_Json_DB db = new Web_Content_Json_DB();
                 string file = Path.Combine(dir, "神州明见web版长效翻墙html网页", "bak", "content.json");
                 string text = File.ReadAllText(file);
-                Assert.StartsWith("jsonpCallback([", text.TrimStart('\uFEFF'));
+                Assert.StartsWith("jsonpCallback([", text);
                 Assert.EndsWith("]);", text);
                 List<Web_Content_Json_Model> sample = db.GetAllList();
                 Assert.Equal("大栏目标题1,大栏目标题2", Join(sample, a => a.title));

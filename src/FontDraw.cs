@@ -33,6 +33,7 @@ namespace Utils
             using (Font font = new Font(fontName, fontSize, fontStyle))
             using (SolidBrush backBrush = new SolidBrush(backColor))
             using (SolidBrush fontBrush = new SolidBrush(fontColor))
+            using (StringFormat format = StringFormat.GenericTypographic)
             {
                 g.SetClip(box);
                 g.FillRectangle(backBrush, box);
@@ -50,7 +51,6 @@ namespace Utils
                     return;
                 }
                 // 空格也按其宽度计算
-                StringFormat format = StringFormat.GenericTypographic;
                 format.FormatFlags |= StringFormatFlags.MeasureTrailingSpaces;
                 float lineHeight = font.GetHeight(g);
                 float startX = left + fontBorder + margin;

@@ -39,8 +39,7 @@ namespace Utils
         /// <returns>返回ID号</returns>
         public int Add(DjyXtrPdSectionModel m)
         {
-            // The new id is the current maximum plus 1. The method returns the old maximum, ix,
-            // not the id just assigned.
+            // The new id is the current maximum plus 1, and that id is returned.
             int ix = GetIndex();
             m._id = ix + 1;
             //获取数据库全部数据
@@ -58,7 +57,7 @@ namespace Utils
             json = JsonConvert.SerializeObject(ml);
             //写文本数据库
             UtilsTools.WriteTxtFile(DBFile, json);
-            return ix;
+            return m._id;
         }
 
 

@@ -37,7 +37,7 @@ namespace Utils
             jsonText = JsonConvert.SerializeObject(oldlm);
 
             UtilsTools.WriteTxtFile(DBFile, jsonText);
-            return index;
+            return m.id;
 
         }
         public void AddList(List<HistoryRecord> lhr)

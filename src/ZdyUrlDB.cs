@@ -45,7 +45,7 @@ namespace Utils
             
 
             UtilsTools.WriteTxtFile(DBFile, jsonText);
-            return index;
+            return m._id;
         }
         public void AddList(List<ZdyUrlModel> lhr)
         {

@@ -195,7 +195,7 @@ namespace Utils.Tests
         {
             string dir = NewDir();
             DjyXtrPdSectionDB db = new DjyXtrPdSectionDB(dir);
-            Assert.Equal(0, db.Add(new DjyXtrPdSectionModel { _SectionName = "a" }));
+            Assert.Equal(1, db.Add(new DjyXtrPdSectionModel { _SectionName = "a" }));
             db.AddList(new List<DjyXtrPdSectionModel> { new DjyXtrPdSectionModel { _SectionName = "b" }, new DjyXtrPdSectionModel { _SectionName = "c" } });
             db.Del(2);
             db.EditUpOrDown(3, 1);
@@ -213,7 +213,7 @@ namespace Utils.Tests
         {
             string dir = NewDir();
             DjyXtrPdUrlDB db = new DjyXtrPdUrlDB(dir);
-            Assert.Equal(0, db.Add(new DjyXtrPdUrlModel { _Name = "a" }));
+            Assert.Equal(1, db.Add(new DjyXtrPdUrlModel { _Name = "a" }));
             db.AddList(new List<DjyXtrPdUrlModel> { new DjyXtrPdUrlModel { _Name = "b" }, new DjyXtrPdUrlModel { _Name = "c" } });
             db.Del(2);
             db.EditUpOrDown(3, 1);
@@ -233,7 +233,7 @@ namespace Utils.Tests
         {
             string dir = NewDir();
             UrlDB db = new UrlDB(dir);
-            Assert.Equal(0, db.Add(new HistoryRecord { Url = "http://a/", Date = new DateTime(2026, 1, 2) }));
+            Assert.Equal(1, db.Add(new HistoryRecord { Url = "http://a/", Date = new DateTime(2026, 1, 2) }));
             db.AddList(new List<HistoryRecord> { new HistoryRecord { Url = "http://b/" }, new HistoryRecord { Url = "http://c/" } });
             List<HistoryRecord> back = new UrlDB(dir).GetAllList();
             Assert.Equal("1 http://a/,2 http://b/,3 http://c/", Join(back, a => a.id + " " + a.Url));
@@ -252,7 +252,7 @@ namespace Utils.Tests
         {
             string dir = NewDir();
             ZdyUrlDB db = new ZdyUrlDB(dir);
-            Assert.Equal(0, db.Add(new ZdyUrlModel { _ZdyUrlName = "a" }));
+            Assert.Equal(1, db.Add(new ZdyUrlModel { _ZdyUrlName = "a" }));
             db.AddList(new List<ZdyUrlModel> { new ZdyUrlModel { _ZdyUrlName = "b" }, new ZdyUrlModel { _ZdyUrlName = "c" } });
             db.Del(2);
             Assert.Equal("1 a,3 c", Join(new ZdyUrlDB(dir).GetAllList(), a => a._id + " " + a._ZdyUrlName));

@@ -92,7 +92,7 @@ namespace Utils
                         // Pixels whose neighbourhood would touch the outer one-pixel ring of the
                         // source are written as fully transparent black, so scaled output gets a
                         // clear border.
-                        if (yy < 1 || yy > srcBmp.Width - 1 || xx < 1 || xx > srcBmp.Height - 1)
+                        if (yy < 1 || yy >= srcBmp.Width - 1 || xx < 1 || xx >= srcBmp.Height - 1)
                         {
                             dstP[j * 4] = 0;
                             dstP[j * 4 + 1] = 0;
@@ -341,7 +341,7 @@ namespace Utils
                                 // Samples that fall outside the source, or on its outer one-pixel
                                 // ring, become transparent black, so the corners of the new box
                                 // are transparent.
-                                if (xx < 1 || xx > srcBmp.Height - 1 || yy < 1 || yy > srcBmp.Width - 1)
+                                if (xx < 1 || xx >= srcBmp.Height - 1 || yy < 1 || yy >= srcBmp.Width - 1)
                                 {
                                     dstP[i * dstBmpData.Stride + j * 4] = 0;
                                     dstP[i * dstBmpData.Stride + j * 4 + 1] = 0;

@@ -62,14 +62,15 @@ namespace Utils
             // falls through to the catch and reports false.
             try
             {
-                FileStream fs = new FileStream(filename, FileMode.Open, FileAccess.Read);
-                BinaryReader br = new BinaryReader(fs);
-                // The first two bytes are joined as decimal text, so for example bytes 255 and 216
-                // become "255216".
-                string filetype = br.ReadByte().ToString();
-                filetype += br.ReadByte().ToString();
-                br.Close();
-                fs.Close();
+                string filetype;
+                using (FileStream fs = new FileStream(filename, FileMode.Open, FileAccess.Read))
+                using (BinaryReader br = new BinaryReader(fs))
+                {
+                    // The first two bytes are joined as decimal text, so for example bytes 255 and
+                    // 216 become "255216".
+                    filetype = br.ReadByte().ToString();
+                    filetype += br.ReadByte().ToString();
+                }
                 //判断文件类型:255216是jpg；7173是gif；6677是BMP，13780是PNG；7790是exe,8297是rar 
                 if (filetype == "255216" || filetype == "13780" || filetype == "6677")
                     return true;
@@ -139,6 +140,8 @@ namespace Utils
             // of the stream.
             stream.Position = 0;
             stream.Read(arr, 0, (int)stream.Length);
+            stream.Dispose();
+            img.Dispose();
             return Convert.ToBase64String(arr);
         }
 
@@ -157,12 +160,11 @@ namespace Utils
             {
                 return null;
             }
-            using (MemoryStream ms = new MemoryStream(byteArray))
+            // The stream is left open, since GDI+ reads from it for as long as the Image lives.
+            MemoryStream ms = new MemoryStream(byteArray);
+            if (ms != null)
             {
-                if (ms != null)
-                {
-                    return Image.FromStream(ms);
-                }
+                return Image.FromStream(ms);
             }
             return null;
         }
@@ -176,12 +178,11 @@ namespace Utils
         {
             // Unlike Base64ConvertToImage, an empty string is not caught here and goes straight to
             // the Bitmap constructor.
-            using (MemoryStream ms = new MemoryStream(Convert.FromBase64String(Base64Image)))
+            // The stream is left open, since GDI+ reads from it for as long as the Bitmap lives.
+            MemoryStream ms = new MemoryStream(Convert.FromBase64String(Base64Image));
+            if (ms != null)
             {
-                if (ms != null)
-                {
-                    return new Bitmap(ms);
-                }
+                return new Bitmap(ms);
             }
             return null;
         }
@@ -201,7 +202,6 @@ namespace Utils
             Stream st = new MemoryStream();
             img.Save(st, ImageFormat.Png);
             Image srcImg = Image.FromStream(st);
-            st.Dispose();
             // The 24bpp canvas has no alpha channel, so any transparency in the source is
             // flattened.
             Bitmap bmp = new Bitmap(Width, Height, PixelFormat.Format24bppRgb);
@@ -210,6 +210,8 @@ namespace Utils
             g.SmoothingMode = SmoothingMode.AntiAlias;
             // Only the top-left Width x Height pixels of the source are copied, with no scaling.
             g.DrawImage(srcImg, new Rectangle(0, 0, Width, Height), 0, 0, Width, Height, GraphicsUnit.Pixel);
+            srcImg.Dispose();
+            st.Dispose();
             Image iSource = Image.FromFile(LogoFile);
             //裁剪图像  
             Image iLogo = null;
@@ -238,16 +240,17 @@ namespace Utils
             Stream stream = new MemoryStream();
             srcImg.Save(stream, ImageFormat.Png);
             iSource.Dispose();
+            iLogo.Dispose();
             //释放资源    
             objBmpImage.Dispose();
             grap.Dispose();//releases the resources  
             bmp.Dispose();
             g.Dispose();
             srcImg.Dispose();
-            // The caller's img reference is replaced by a new image decoded from the PNG stream;
-            // the object originally passed in is not disposed here.
+            // The caller's img reference is replaced by a new image decoded from the PNG stream,
+            // which stays open for that image's lifetime; the object originally passed in is not
+            // disposed here.
             img = Image.FromStream(stream);
-            stream.Dispose();
             return img;
         }
 
@@ -282,15 +285,17 @@ namespace Utils
                 Renderer = (ZXing.Rendering.IBarcodeRenderer<Bitmap>)Activator.CreateInstance(t)
             };
 
-            using (MemoryStream Ms = new MemoryStream())
+            // The stream is left open, since GDI+ reads from it for as long as the Image lives.
+            MemoryStream Ms = new MemoryStream();
+            if (Ms != null)
             {
-                if (Ms != null)
+                // The rendered bitmap is saved as PNG and decoded again, so the returned Image
+                // is a GDI+ image loaded from a stream.
+                using (Bitmap QrBmp = barcodeWriter.Write(CodeText))
                 {
-                    // The rendered bitmap is saved as PNG and decoded again, so the returned Image
-                    // is a GDI+ image loaded from a stream.
-                    barcodeWriter.Write(CodeText).Save(Ms, ImageFormat.Png);
-                    return Image.FromStream(Ms);
+                    QrBmp.Save(Ms, ImageFormat.Png);
                 }
+                return Image.FromStream(Ms);
             }
             return null;
         }
@@ -347,15 +352,23 @@ namespace Utils
             }
             Image bg = ImageProcess.Base64ConvertToImage(BG.ImageItem);
             int Width = 0, Heigth = 0;
-            // The canvas takes the background's pixel size only when the background's Range
-            // component is 0.
+            // The canvas takes the background's pixel size where the background's Range component
+            // is 0, and the Range otherwise.
             if (BG.Range.X == 0)
             {
                 Width = bg.Width;
             }
+            else
+            {
+                Width = BG.Range.X;
+            }
             if (BG.Range.Y == 0)
             {
                 Heigth = bg.Height;
+            }
+            else
+            {
+                Heigth = BG.Range.Y;
             }
             //新图片填充
             Bitmap bmp = new Bitmap(Width, Heigth, PixelFormat.Format32bppArgb);
@@ -364,7 +377,11 @@ namespace Utils
             ImageHandle img = new ImageHandle();
             // The background is drawn first, so every later item is painted on top of it in list
             // order.
-            img.Draw(bmp, 0, 0, new Bitmap(bg));
+            using (Bitmap bgBmp = new Bitmap(bg))
+            {
+                img.Draw(bmp, 0, 0, bgBmp);
+            }
+            bg.Dispose();
             //绘制所有活动组件
             foreach (ImageTemplateModel m in Items)
             {
@@ -398,7 +415,7 @@ namespace Utils
                 {
                     case 3:
                         Bitmap itemImg = ImageProcess.Base64ConvertToBitmap(m.ImageItem);
-                        Bitmap zoomItem = new Bitmap(itemImg.Width, itemImg.Height, PixelFormat.Format32bppArgb);
+                        Bitmap zoomItem;
                         // The picture is scaled to Range.X x Range.Y with bilinear interpolation,
                         // and the result is returned through zoomItem.
                         img.Zoom(itemImg, m.Range.X, m.Range.Y, out zoomItem, ImageHandle.ZoomType.BilinearInterpolation);

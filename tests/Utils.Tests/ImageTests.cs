@@ -117,6 +117,9 @@ namespace Utils.Tests
             Bitmap bmp = ImageProcess.MergeBmp(new List<ImageTemplateModel> { bg, picture });
             Assert.Equal(100, Count(bmp, new Rectangle(0, 0, 10, 10), c => c == Red));
             Assert.Equal(White, bmp.GetPixel(10, 10));
+
+            bg.Range = new Point(20, 40);
+            Assert.Equal(new Size(20, 40), ImageProcess.MergeBmp(new List<ImageTemplateModel> { bg }).Size);
         }
 
         [Fact]

@@ -52,7 +52,9 @@ namespace Utils
                     text += (byte)pwd[j];
                 }
                 int num = text.Length / 5;
-                multiplier = ulong.Parse(text[num].ToString() + text[num * 2] + text[num * 3] + text[num * 4] + text[num * 5]);
+                // When the digits' count is a multiple of 5, the fifth position is past the end and
+                // adds no digit.
+                multiplier = ulong.Parse(text[num].ToString() + text[num * 2] + text[num * 3] + text[num * 4] + (num * 5 < text.Length ? text[num * 5].ToString() : ""));
                 if (multiplier < 2)
                 {
                     multiplier = 2;
@@ -68,6 +70,8 @@ namespace Utils
                 ulong seed = ulong.Parse(text);
                 seed = (multiplier * seed + increment) % modulus;
                 string text2 = "";
+                // Each UTF-8 byte of the text, not each character, becomes two hex digits.
+                str = Encoding.GetEncoding(28591).GetString(Encoding.UTF8.GetBytes(str));
                 for (int k = 0; k < str.Length; k++)
                 {
                     int num4 = (int)str[k];

@@ -1,5 +1,5 @@
 using System;
-using System.Text.RegularExpressions;
+using System.Text;
 using Utils;
 using Xunit;
 
@@ -18,7 +18,7 @@ namespace Utils.Tests
                 text += (byte)c;
             }
             int num = text.Length / 5;
-            ulong multiplier = Math.Max(2UL, ulong.Parse("" + text[num] + text[num * 2] + text[num * 3] + text[num * 4] + text[num * 5]));
+            ulong multiplier = Math.Max(2UL, ulong.Parse("" + text[num] + text[num * 2] + text[num * 3] + text[num * 4] + (num * 5 < text.Length ? "" + text[num * 5] : "")));
             ulong increment = (ulong)Math.Ceiling(pwd.Length / 2.0);
             ulong modulus = 2147483647;
             text += Convert.ToInt32(data.Substring(data.Length - 8), 16);
@@ -27,13 +27,13 @@ namespace Utils.Tests
                 text = (ulong.Parse(text.Substring(0, 10)) + ulong.Parse(text.Substring(10))).ToString();
             }
             ulong seed = (multiplier * ulong.Parse(text) + increment) % modulus;
-            string plain = "";
-            for (int k = 0; k < data.Length - 8; k += 2)
+            byte[] plain = new byte[(data.Length - 8) / 2];
+            for (int k = 0; k < plain.Length; k++)
             {
-                plain += (char)(Convert.ToInt32(data.Substring(k, 2), 16) ^ (int)(seed * 255UL / modulus));
+                plain[k] = (byte)(Convert.ToInt32(data.Substring(k * 2, 2), 16) ^ (int)(seed * 255UL / modulus));
                 seed = (multiplier * seed + increment) % modulus;
             }
-            return plain;
+            return Encoding.UTF8.GetString(plain);
         }
 
         [Fact]
@@ -60,6 +60,9 @@ namespace Utils.Tests
             string hosted = PhproxyproCrypt.encrypt("http://a.example/", "ABCDEF", "proxy.example");
             string pwd = "ABCDEF" + PhproxyproCrypt.md5("proxy.example").Substring(30);
             Assert.Equal("http://a.example/" + PhproxyproCrypt.md5("http://a.example/").Substring(28), Decrypt(hosted, pwd));
+
+            Assert.Equal("http://a.example/中文", Decrypt(PhproxyproCrypt.encrypt("http://a.example/中文", "ABCDEF"), "ABCDEF"));
+            Assert.Equal("http://a.example/", Decrypt(PhproxyproCrypt.encrypt("http://a.example/", "ABCDE"), "ABCDE"));
         }
     }
 }

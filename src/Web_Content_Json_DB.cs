@@ -82,9 +82,9 @@ namespace Utils
         public List<Web_Content_Json_Model> GetAllList()
         {
             List<Web_Content_Json_Model> djyxtremodel = new List<Web_Content_Json_Model>();
-            // The wrapper is removed with plain text replaces, so any ");" inside a title or url
-            // is also removed and the JSON can no longer be parsed.
-            string content = UtilsTools.ReadTxtFile(DBFile).Replace("jsonpCallback(", "").Replace(");", "");
+            // Only the wrapper at the start and end is removed, so a ");" inside a title or url
+            // stays.
+            string content = System.Text.RegularExpressions.Regex.Replace(UtilsTools.ReadTxtFile(DBFile), @"^jsonpCallback\(|\);\s*$", "");
             //格式转换
             djyxtremodel = JsonConvert.DeserializeObject<List<Web_Content_Json_Model>>(content);
             // 如果转换后为 null 则初始化。

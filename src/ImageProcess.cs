@@ -6,7 +6,6 @@ using System.Drawing.Drawing2D;
 using System.Drawing.Imaging;
 using System.IO;
 using ZXing;
-using ZXing.Common;
 using ZXing.QrCode;
 using ZXing.QrCode.Internal;
 
@@ -223,20 +222,20 @@ namespace Utils
                 {
                     iGraphicLogo.DrawImage(iSource, new Rectangle(0, 0, LogoWidth, LogoHeight));
                 }
-                iLogo = new Bitmap(iBitmapLogo as Image);
+                iLogo = new Bitmap(iBitmapLogo);
             }
             //透明底板
-            Bitmap objBmpImage = new Bitmap(bmp as Image);
+            Bitmap objBmpImage = new Bitmap(bmp);
             // The resolution is set to the logo's pixel size in dots per inch; this changes only
             // metadata, not pixels.
             objBmpImage.SetResolution(LogoWidth, LogoHeight);
             // 初始化Graphics类  
-            Graphics grap = Graphics.FromImage(objBmpImage as Image);
+            Graphics grap = Graphics.FromImage(objBmpImage);
             // 开始合成图片  
             int x = (Width - LogoWidth) / 2;
             int y = (Height - LogoHeight) / 2;
             grap.DrawImage(iLogo, new Rectangle(x, y, LogoWidth, LogoHeight), 0, 0, LogoWidth, LogoHeight, GraphicsUnit.Pixel);
-            srcImg = objBmpImage as Image;
+            srcImg = objBmpImage;
             Stream stream = new MemoryStream();
             srcImg.Save(stream, ImageFormat.Png);
             iSource.Dispose();
@@ -267,14 +266,10 @@ namespace Utils
         public static Image EncodeQr(string CodeText, int Width, int Height, int Margin, ErrorCorrectionLevel Level)
         {
             //产生一个bitmap对象  
-            Type t = typeof(ZXing.Rendering.BitmapRenderer);
-            // This is always null, so the ?? operator always builds new QrCodeEncodingOptions from
-            // the arguments.
-            EncodingOptions _EncodingOptions = null;
             BarcodeWriter barcodeWriter = new BarcodeWriter
             {
                 Format = BarcodeFormat.QR_CODE,
-                Options = (_EncodingOptions as QrCodeEncodingOptions) ?? new QrCodeEncodingOptions
+                Options = new QrCodeEncodingOptions
                 {
                     Height = Height, /*高度*/
                     Width = Width, /*宽度*/
@@ -282,7 +277,7 @@ namespace Utils
                     ErrorCorrection = Level,
                     CharacterSet = "utf-8"
                 },
-                Renderer = (ZXing.Rendering.IBarcodeRenderer<Bitmap>)Activator.CreateInstance(t)
+                Renderer = new ZXing.Rendering.BitmapRenderer()
             };
 
             // The stream is left open, since GDI+ reads from it for as long as the Image lives.
@@ -341,7 +336,7 @@ namespace Utils
             foreach (ImageTemplateModel m in Items)
             {
                 // If several items have type 0, the last one wins as the background.
-                if (m.ItemType == 0)
+                if (m.ItemType == (int)ImageItemType.ImgBG)
                 {
                     BG = m;
                 }
@@ -351,7 +346,7 @@ namespace Utils
                 return null;
             }
             Image bg = ImageProcess.Base64ConvertToImage(BG.ImageItem);
-            int Width = 0, Heigth = 0;
+            int Width = 0, Height = 0;
             // The canvas takes the background's pixel size where the background's Range component
             // is 0, and the Range otherwise.
             if (BG.Range.X == 0)
@@ -364,14 +359,14 @@ namespace Utils
             }
             if (BG.Range.Y == 0)
             {
-                Heigth = bg.Height;
+                Height = bg.Height;
             }
             else
             {
-                Heigth = BG.Range.Y;
+                Height = BG.Range.Y;
             }
             //新图片填充
-            Bitmap bmp = new Bitmap(Width, Heigth, PixelFormat.Format32bppArgb);
+            Bitmap bmp = new Bitmap(Width, Height, PixelFormat.Format32bppArgb);
             // The canvas is stamped at 300 dpi; this affects print size only, not the pixel count.
             bmp.SetResolution(300, 300);
             ImageHandle img = new ImageHandle();
@@ -385,17 +380,16 @@ namespace Utils
             //绘制所有活动组件
             foreach (ImageTemplateModel m in Items)
             {
-                Point p = new Point();
-                p = m.Range;
+                Point p = m.Range;
                 // Range is clamped to the canvas size and written back into the model, which
                 // changes the caller's items.
                 if (m.Range.X > Width)
                 {
                     p.X = Width;
                 }
-                if (m.Range.Y > Heigth)
+                if (m.Range.Y > Height)
                 {
-                    p.Y = Heigth;
+                    p.Y = Height;
                 }
                 m.Range = p;
                 p = m.Location;
@@ -409,38 +403,37 @@ namespace Utils
                     p.Y = 0;
                 }
                 m.Location = p;
-                // Item types: 3 is a scaled picture, 1 is text, and 2 is a QR code. Type 0 is the
-                // background and is not redrawn here. Other values are ignored.
+                // The background is not redrawn here, and other item types are ignored.
                 switch (m.ItemType)
                 {
-                    case 3:
+                    case (int)ImageItemType.Image:
                         Bitmap itemImg = ImageProcess.Base64ConvertToBitmap(m.ImageItem);
                         Bitmap zoomItem;
                         // The picture is scaled to Range.X x Range.Y with bilinear interpolation,
                         // and the result is returned through zoomItem.
                         img.Zoom(itemImg, m.Range.X, m.Range.Y, out zoomItem, ImageHandle.ZoomType.BilinearInterpolation);
-                        foreach (Point k in ImageProcess.CopyBmp(m.ItemCopyNum, Width, Heigth, m.Location.X, m.Location.Y, m.ItemCopyTop, m.ItemCopyLeft))
+                        foreach (Point k in ImageProcess.CopyBmp(m.ItemCopyNum, Width, Height, m.Location.X, m.Location.Y, m.ItemCopyTop, m.ItemCopyLeft))
                         {
                             img.Draw(bmp, k.X, k.Y, zoomItem);
                         }
                         zoomItem.Dispose();
                         itemImg.Dispose();
                         break;
-                    case 1:
+                    case (int)ImageItemType.Font:
                         FontDraw font = new FontDraw();
-                        foreach (Point k in ImageProcess.CopyBmp(m.ItemCopyNum, Width, Heigth, m.Location.X, m.Location.Y, m.ItemCopyTop, m.ItemCopyLeft))
+                        foreach (Point k in ImageProcess.CopyBmp(m.ItemCopyNum, Width, Height, m.Location.X, m.Location.Y, m.ItemCopyTop, m.ItemCopyLeft))
                         {
                             font.DrawFont(bmp, m.Text, m.FontSize, k.X, k.Y, m.Range.X, m.Range.Y, m.FontSpacing, m.FontBorder, m.Margin, Color.FromArgb(m.FontBorderColor), Color.FromArgb(m.FontBackGroundColor), Color.FromArgb(m.FontColor), m.FontName, m.FontStyle);
                         }
                         break;
-                    case 2:
+                    case (int)ImageItemType.QrCode:
                         try
                         {
                             // The QR code uses error correction level H and a margin of 1, sized
                             // to the item's Range.
                             Image QrCode = ImageProcess.EncodeQr(m.Text, m.Range.X, m.Range.Y, 1, ErrorCorrectionLevel.H);
                             Bitmap QrCodeBmp = new Bitmap(QrCode);
-                            foreach (Point k in ImageProcess.CopyBmp(m.ItemCopyNum, Width, Heigth, m.Location.X, m.Location.Y, m.ItemCopyTop, m.ItemCopyLeft))
+                            foreach (Point k in ImageProcess.CopyBmp(m.ItemCopyNum, Width, Height, m.Location.X, m.Location.Y, m.ItemCopyTop, m.ItemCopyLeft))
                             {
                                 img.Draw(bmp, k.X, k.Y, QrCodeBmp);
                             }

@@ -30,7 +30,7 @@ namespace Utils
             double width = srcBmp.Width, height = srcBmp.Height;
             // Ratios are rounded to three decimals, so the output size is ratio times source size,
             // not exactly newWidth by newHeight; 100 to 333 gives ratio 3.33 and width 333.
-            double widthRatio=Math.Round((double)newWidth / width,3), heightRatio=Math.Round(((double)newHeight / height),3);
+            double widthRatio=Math.Round(newWidth / width,3), heightRatio=Math.Round(newHeight / height,3);
             // When both rounded ratios are exactly 1 the pixels are not touched and a plain copy
             // is returned.
             if (widthRatio==1.0 && heightRatio==1.0)
@@ -57,17 +57,17 @@ namespace Utils
                 {
                     // Each output row maps back to a source row by dividing by the ratio and
                     // truncating; for ratio 2, output rows 4 and 5 both read source row 2.
-                    y = (int)((double)i / heightRatio);
-                    srcP = (byte*)((IntPtr)srcBmpData.Scan0) + y * srcBmpData.Stride;
-                    dstP = (byte*)((IntPtr)dstBmpData.Scan0) + i * dstBmpData.Stride;
+                    y = (int)(i / heightRatio);
+                    srcP = (byte*)srcBmpData.Scan0 + y * srcBmpData.Stride;
+                    dstP = (byte*)dstBmpData.Scan0 + i * dstBmpData.Stride;
                     for (int j = 0; j < dstBmp.Width; j++)
                     {
                         // All four bytes (B, G, R, A in memory order) of the same source pixel are
                         // copied, so transparency is kept.
-                        dstP[j * 4] = srcP[(int)((double)j / widthRatio) * 4];
-                        dstP[j * 4 + 1] = srcP[(int)((double)j / widthRatio) * 4 + 1];
-                        dstP[j * 4 + 2] = srcP[(int)((double)j / widthRatio) * 4 + 2];
-                        dstP[j * 4 + 3] = srcP[(int)((double)j / widthRatio) * 4 + 3];
+                        dstP[j * 4] = srcP[(int)(j / widthRatio) * 4];
+                        dstP[j * 4 + 1] = srcP[(int)(j / widthRatio) * 4 + 1];
+                        dstP[j * 4 + 2] = srcP[(int)(j / widthRatio) * 4 + 2];
+                        dstP[j * 4 + 3] = srcP[(int)(j / widthRatio) * 4 + 3];
                     }
                 }
             }
@@ -76,23 +76,21 @@ namespace Utils
                 byte* nSrcP = null;
                 for (int i = 0; i < dstBmp.Height; i++)
                 {
-                    // In this branch xx and x stand for the row and yy and y for the column, the
-                    // reverse of the usual naming.
-                    xx = i / heightRatio;
-                    x = (int)xx;
-                    srcP = (byte*)((IntPtr)srcBmpData.Scan0) + x * srcBmpData.Stride;
+                    yy = i / heightRatio;
+                    y = (int)yy;
+                    srcP = (byte*)srcBmpData.Scan0 + y * srcBmpData.Stride;
                     // The next source row is read as the second row of the 2x2 neighbourhood.
-                    nSrcP = (byte*)((IntPtr)srcBmpData.Scan0) + (x + 1) * srcBmpData.Stride;
-                    dstP = (byte*)((IntPtr)dstBmpData.Scan0) + i * dstBmpData.Stride;
+                    nSrcP = (byte*)srcBmpData.Scan0 + (y + 1) * srcBmpData.Stride;
+                    dstP = (byte*)dstBmpData.Scan0 + i * dstBmpData.Stride;
 
                     for (int j = 0; j < dstBmp.Width; j++)
                     {
-                        yy = j / widthRatio;
-                        y = (int)yy;
+                        xx = j / widthRatio;
+                        x = (int)xx;
                         // Pixels whose neighbourhood would touch the outer one-pixel ring of the
                         // source are written as fully transparent black, so scaled output gets a
                         // clear border.
-                        if (yy < 1 || yy >= srcBmp.Width - 1 || xx < 1 || xx >= srcBmp.Height - 1)
+                        if (xx < 1 || xx >= srcBmp.Width - 1 || yy < 1 || yy >= srcBmp.Height - 1)
                         {
                             dstP[j * 4] = 0;
                             dstP[j * 4 + 1] = 0;
@@ -104,16 +102,16 @@ namespace Utils
                         {
                             // q1 is the fractional row offset and q2 the fractional column offset
                             // used as interpolation weights.
-                            q1 = xx - x;
-                            q2 = yy - y;
+                            q1 = yy - y;
+                            q2 = xx - x;
                             for (int k = 0; k < 4; k++)
                             {
-                                p = srcP + y * 4 + k;
-                                // Blends the pixel at column y with the one 4 bytes to its right,
+                                p = srcP + x * 4 + k;
+                                // Blends the pixel at column x with the one 4 bytes to its right,
                                 // then the same on the next row, then mixes the two rows; with q1
                                 // = q2 = 0.5 the result is the mean of the four samples.
                                 w = (1.0 - q2) * p[0] + q2 * p[1 * 4];
-                                p = nSrcP + y * 4 + k;
+                                p = nSrcP + x * 4 + k;
                                 w1 = (1.0 - q2) * p[0] + q2 * p[1 * 4];
                                 // The cast truncates toward zero rather than rounding.
                                 dstP[j * 4 + k] = (byte)((1.0 - q1) * w + q1 * w1);
@@ -145,7 +143,7 @@ namespace Utils
             string RGB = null;
             for (int i = 0; i < r.Height; i++)
             {
-                P = (byte*)((IntPtr)BmpData.Scan0) + (r.Y + i) * BmpData.Stride + r.X * 4;
+                P = (byte*)BmpData.Scan0 + (r.Y + i) * BmpData.Stride + r.X * 4;
                 RGB = null;
                 for (int j = 0; j < r.Width; j++)
                 {
@@ -157,10 +155,9 @@ namespace Utils
         }
 
         /// <summary>
-        /// Pastes dstBmp onto srcBmp with its top-left corner at (PointX, PointY); note that srcBmp
-        /// is the target and dstBmp the picture being pasted.
+        /// Pastes srcBmp onto dstBmp with its top-left corner at (PointX, PointY).
         /// </summary>
-        public unsafe void Draw(Bitmap srcBmp,int PointX,int PointY,Bitmap dstBmp)
+        public unsafe void Draw(Bitmap dstBmp,int PointX,int PointY,Bitmap srcBmp)
         {
             // Clips the pasted area to the right and bottom edges of the target; a negative offset
             // is not clipped here and is refused, as LockBits of that rectangle would refuse it.
@@ -168,36 +165,36 @@ namespace Utils
             {
                 throw new ArgumentException("Parameter is not valid.");
             }
-            int width=dstBmp.Width+PointX > srcBmp.Width ? srcBmp.Width-PointX :dstBmp.Width;
-            int height=dstBmp.Height+PointY > srcBmp.Height ? srcBmp.Height -PointY :dstBmp.Height;
+            int width=srcBmp.Width+PointX > dstBmp.Width ? dstBmp.Width-PointX :srcBmp.Width;
+            int height=srcBmp.Height+PointY > dstBmp.Height ? dstBmp.Height -PointY :srcBmp.Height;
 
-            BitmapData srcBmpData = srcBmp.LockBits(new Rectangle(0, 0, srcBmp.Width, srcBmp.Height), ImageLockMode.ReadWrite, PixelFormat.Format32bppArgb);
-            BitmapData dstBmpData = dstBmp.LockBits(new Rectangle(0, 0,dstBmp.Width, dstBmp.Height), ImageLockMode.ReadWrite, PixelFormat.Format32bppArgb);
-            byte* srcP = null, dstP = null;
+            BitmapData dstBmpData = dstBmp.LockBits(new Rectangle(0, 0, dstBmp.Width, dstBmp.Height), ImageLockMode.ReadWrite, PixelFormat.Format32bppArgb);
+            BitmapData srcBmpData = srcBmp.LockBits(new Rectangle(0, 0,srcBmp.Width, srcBmp.Height), ImageLockMode.ReadWrite, PixelFormat.Format32bppArgb);
+            byte* dstP = null, srcP = null;
             for (int i = 0; i < height; i++)
             {
-                srcP = (byte*)(void*)srcBmpData.Scan0+(PointY+i)*srcBmpData.Stride+PointX*4;
-                dstP = (byte*)(void*)dstBmpData.Scan0+i*dstBmpData.Stride;
+                dstP = (byte*)(void*)dstBmpData.Scan0+(PointY+i)*dstBmpData.Stride+PointX*4;
+                srcP = (byte*)(void*)srcBmpData.Scan0+i*srcBmpData.Stride;
                 for (int j = 0; j < width; j++)
                 {
                     // Only pixels with non-zero alpha are copied, so fully transparent pixels let
                     // the target show through; partly transparent ones replace the target rather
                     // than blend.
-                    if (dstP[3]!=0)
+                    if (srcP[3]!=0)
                     {
-                        *srcP=*dstP;
-                        srcP[1]=dstP[1];
-                        srcP[2]=dstP[2];
-                        srcP[3]=dstP[3];
+                        *dstP=*srcP;
+                        dstP[1]=srcP[1];
+                        dstP[2]=srcP[2];
+                        dstP[3]=srcP[3];
                     }
                      
-                    srcP += 4;
                     dstP += 4;
+                    srcP += 4;
                 }
 
             }
-            srcBmp.UnlockBits(srcBmpData);
             dstBmp.UnlockBits(dstBmpData);
+            srcBmp.UnlockBits(srcBmpData);
         }
 
         /// <summary>
@@ -334,14 +331,14 @@ namespace Utils
                         {
                             for (int j = 0; j < dstBmpW; j++)
                             {
-                                // yy is the source column and xx the source row, found by inverse
+                                // xx is the source column and yy the source row, found by inverse
                                 // rotation of output pixel (row i, col j).
-                                yy = j * x1 - i * y1 + x0;
-                                xx = j * q1 + i * q2 + y0;
+                                xx = j * x1 - i * y1 + x0;
+                                yy = j * q1 + i * q2 + y0;
                                 // Samples that fall outside the source, or on its outer one-pixel
                                 // ring, become transparent black, so the corners of the new box
                                 // are transparent.
-                                if (xx < 1 || xx >= srcBmp.Height - 1 || yy < 1 || yy >= srcBmp.Width - 1)
+                                if (yy < 1 || yy >= srcBmp.Height - 1 || xx < 1 || xx >= srcBmp.Width - 1)
                                 {
                                     dstP[i * dstBmpData.Stride + j * 4] = 0;
                                     dstP[i * dstBmpData.Stride + j * 4 + 1] = 0;
@@ -350,10 +347,10 @@ namespace Utils
                                 }
                                 else
                                 {
-                                    int x = (int)(yy);
-                                    int y = (int)(xx);
-                                    w2 = yy - x;
-                                    w3 = xx - y;
+                                    int x = (int)(xx);
+                                    int y = (int)(yy);
+                                    w2 = xx - x;
+                                    w3 = yy - y;
 
                                     for (int wi = 0; wi < 4; wi++)
                                     {

@@ -20,8 +20,8 @@ namespace Utils.Tests
         public void BothFormsCloseThemselvesAfterTheTimeout()
         {
             DialogResult r1 = DialogResult.None, r2 = DialogResult.None;
-            Assert.True(ReturnsByItself(() => r1 = ShowMsg.ShowMessageBoxTimeout("text", "Timed box one", MessageBoxButtons.OK, 500)));
-            Assert.True(ReturnsByItself(() => r2 = ShowMsg.ShowMessageBoxTimeout("text", "Timed box two", 500)));
+            Assert.True(ReturnsByItself(() => r1 = ShowMsg.ShowMessageBoxTimeout("text", "Timed box one", MessageBoxButtons.OK, 3000)));
+            Assert.True(ReturnsByItself(() => r2 = ShowMsg.ShowMessageBoxTimeout("text", "Timed box two", 3000)));
             Assert.NotEqual(DialogResult.None, r1);
             Assert.NotEqual(DialogResult.None, r2);
         }

@@ -78,15 +78,15 @@ namespace Utils
                 }
                 else if (Depth == 24) // For 24 bpp get Red, Green and Blue
                 {
-                    byte a = *(curpos + 2);
-                    int r = *(curpos + 1);
-                    int g = *(curpos + 0);
-                    result = Color.FromArgb(a, r, g);
+                    int r = *(curpos + 2);
+                    int g = *(curpos + 1);
+                    int b = *(curpos + 0);
+                    result = Color.FromArgb(r, g, b);
                 }
                 else if (Depth == 8)
                 {
-                    byte a = *(curpos);
-                    result = Color.FromArgb(a, a, a);
+                    int gray = *(curpos);
+                    result = Color.FromArgb(gray, gray, gray);
                 }
 
                 return result;
@@ -116,7 +116,7 @@ namespace Utils
                 }
                 else if (Depth == 8 )
                 {
-                    *(curpos + 0) = c.B; ;
+                    *(curpos + 0) = c.B;
                 }
             }
         }

@@ -12,14 +12,14 @@ namespace Utils
                 {
                     MD5CryptoServiceProvider md5 = new MD5CryptoServiceProvider();
                     byte[] bytes = Encoding.UTF8.GetBytes(str);
-                    byte[] bytes2 = md5.ComputeHash(bytes);
+                    byte[] hash = md5.ComputeHash(bytes);
                     md5.Clear();
-                    string text = "";
-                    for (int i = 0; i < bytes2.Length; i++)
+                    string hex = "";
+                    for (int i = 0; i < hash.Length; i++)
                     {
-                        text += bytes2[i].ToString("X").PadLeft(2, '0');
+                        hex += hash[i].ToString("X").PadLeft(2, '0');
                     }
-                    str = text.ToLower();
+                    str = hex.ToLower();
                     return str;
                 }
                 catch
@@ -46,41 +46,41 @@ namespace Utils
                     str += StrRight(md5(str), 4);
                 }
                 ulong multiplier;
-                string text = "";
+                string digits = "";
                 for (int j = 0; j < pwd.Length; j++)
                 {
-                    text += (byte)pwd[j];
+                    digits += (byte)pwd[j];
                 }
-                int num = text.Length / 5;
+                int fifth = digits.Length / 5;
                 // When the digits' count is a multiple of 5, the fifth position is past the end and
                 // adds no digit.
-                multiplier = ulong.Parse(text[num].ToString() + text[num * 2] + text[num * 3] + text[num * 4] + (num * 5 < text.Length ? text[num * 5].ToString() : ""));
+                multiplier = ulong.Parse(digits[fifth].ToString() + digits[fifth * 2] + digits[fifth * 3] + digits[fifth * 4] + (fifth * 5 < digits.Length ? digits[fifth * 5].ToString() : ""));
                 if (multiplier < 2)
                 {
                     multiplier = 2;
                 }
-                ulong increment = (ulong)Math.Ceiling((double)pwd.Length / 2.0);
+                ulong increment = (ulong)Math.Ceiling(pwd.Length / 2.0);
                 ulong modulus = (ulong)(Math.Pow(2.0, 31.0) - 1.0);
-                int random = PhproxyproCrypt.random(10000000, 99999999);
-                text += random;
-                while (text.Length > 10)
+                int randomNumber = random(10000000, 99999999);
+                digits += randomNumber;
+                while (digits.Length > 10)
                 {
-                    text = (ulong.Parse(text.Substring(0, 10)) + ulong.Parse(text.Substring(10, text.Length - 10))).ToString();
+                    digits = (ulong.Parse(digits.Substring(0, 10)) + ulong.Parse(digits.Substring(10, digits.Length - 10))).ToString();
                 }
-                ulong seed = ulong.Parse(text);
+                ulong seed = ulong.Parse(digits);
                 seed = (multiplier * seed + increment) % modulus;
-                string text2 = "";
+                string result = "";
                 // Each UTF-8 byte of the text, not each character, becomes two hex digits.
                 str = Encoding.GetEncoding(28591).GetString(Encoding.UTF8.GetBytes(str));
                 for (int k = 0; k < str.Length; k++)
                 {
-                    int num4 = (int)str[k];
-                    int num6 = num4 ^ (int)(seed * 255UL / modulus);
-                    text2 += num6.ToString("x2");
+                    int code = str[k];
+                    int encrypted = code ^ (int)(seed * 255UL / modulus);
+                    result += encrypted.ToString("x2");
                     seed = (multiplier * seed + increment) % modulus;
                 }
-                text2 += random.ToString("x8");
-                return text2;
+                result += randomNumber.ToString("x8");
+                return result;
             }
 
             public static string encrypt_Web_Url(string str)

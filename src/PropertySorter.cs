@@ -36,7 +36,7 @@ namespace Utils
             foreach (PropertyOrderPair pop in orderedProperties)
             {
                 propertyNames.Add(pop.Name);
-            } return (PropertyDescriptorCollection)pdc.Sort((String[])propertyNames.ToArray(typeof(String)));
+            } return pdc.Sort((String[])propertyNames.ToArray(typeof(String)));
         }
     }
 }

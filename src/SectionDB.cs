@@ -155,7 +155,7 @@ namespace Utils
             {
                 Match rTempResult = rTemp.Match(url);
                 surl = sReP + url;
-                sdomain = rTempResult.Groups[0].Value.Substring(0);
+                sdomain = rTempResult.Groups[0].Value;
             }
             // With no dotted part found both values stay null, which is the only error returned.
             if (surl == null && sdomain == null)

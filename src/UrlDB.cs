@@ -27,8 +27,6 @@ namespace Utils
 
             m.id = index+1;
 
-            List<HistoryRecord> lm = new List<HistoryRecord>();
-
             List<HistoryRecord> oldlm = GetAllList();
             oldlm.Add(m);
             oldlm.Sort(delegate(HistoryRecord a, HistoryRecord b) { return a.id.CompareTo(b.id); });

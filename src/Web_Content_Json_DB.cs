@@ -81,18 +81,18 @@ namespace Utils
         /// <returns></returns>
         public List<Web_Content_Json_Model> GetAllList()
         {
-            List<Web_Content_Json_Model> djyxtremodel = new List<Web_Content_Json_Model>();
+            List<Web_Content_Json_Model> ml = new List<Web_Content_Json_Model>();
             // Only the wrapper at the start and end is removed, so a ");" inside a title or url
             // stays.
             string content = System.Text.RegularExpressions.Regex.Replace(UtilsTools.ReadTxtFile(DBFile), @"^jsonpCallback\(|\);\s*$", "");
             //格式转换
-            djyxtremodel = JsonConvert.DeserializeObject<List<Web_Content_Json_Model>>(content);
+            ml = JsonConvert.DeserializeObject<List<Web_Content_Json_Model>>(content);
             // 如果转换后为 null 则初始化。
-            if (djyxtremodel == null)
+            if (ml == null)
             {
-                djyxtremodel = new List<Web_Content_Json_Model>();
+                ml = new List<Web_Content_Json_Model>();
             }
-            return djyxtremodel;
+            return ml;
         }
     }
 }

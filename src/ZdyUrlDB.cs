@@ -34,8 +34,6 @@ namespace Utils
 
             m._id = index + 1;
 
-            List<ZdyUrlModel> lm = new List<ZdyUrlModel>();
-
             List<ZdyUrlModel> oldlm = GetAllList();
             oldlm.Add(m);
             oldlm.Sort(delegate(ZdyUrlModel a, ZdyUrlModel b) { return a._id.CompareTo(b._id); });

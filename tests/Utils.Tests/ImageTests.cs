@@ -110,10 +110,10 @@ namespace Utils.Tests
         public void MergeBmp_NeedsABackgroundAndMovesNegativeLocationsToZero()
         {
             Assert.Null(ImageProcess.MergeBmp(new List<ImageTemplateModel>()));
-            ImageTemplateModel picture = new ImageTemplateModel { ItemType = 3, ImageItem = Base64(Filled(10, 10, Red)), Location = new Point(-5, -3), Range = new Point(10, 10), ItemCopyNum = "" };
+            ImageTemplateModel picture = new ImageTemplateModel { ItemType = (int)ImageItemType.Image, ImageItem = Base64(Filled(10, 10, Red)), Location = new Point(-5, -3), Range = new Point(10, 10), ItemCopyNum = "" };
             Assert.Null(ImageProcess.MergeBmp(new List<ImageTemplateModel> { picture }));
 
-            ImageTemplateModel bg = new ImageTemplateModel { ItemType = 0, ImageItem = Base64(Filled(30, 30, White)) };
+            ImageTemplateModel bg = new ImageTemplateModel { ItemType = (int)ImageItemType.ImgBG, ImageItem = Base64(Filled(30, 30, White)) };
             Bitmap bmp = ImageProcess.MergeBmp(new List<ImageTemplateModel> { bg, picture });
             Assert.Equal(100, Count(bmp, new Rectangle(0, 0, 10, 10), c => c == Red));
             Assert.Equal(White, bmp.GetPixel(10, 10));
